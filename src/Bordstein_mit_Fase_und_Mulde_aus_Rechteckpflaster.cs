@@ -32,8 +32,7 @@ using System;
 	            string ProxyDLLTemplate_FullPath = Path.Combine(AppExcutable_FullPath, "ProxyDllTemplate.tpl");
 	
 	            bool NeedToCompile = false;
-	            // If the proxy exists but the template does not, the constructor returns before
-	            // loading anything, and every method field stays null.
+	            // If the proxy exists but the template does not, the existing proxy is loaded as it is.
 	            if (!File.Exists(TargetDLL_FullPath))
 	                NeedToCompile = true;
 	            else if(File.Exists(ProxyDLLTemplate_FullPath))
@@ -45,8 +44,6 @@ using System;
 	                if (TargetDLLLastTime < TemplateLastTime)
 	                    NeedToCompile = true;
 	            }
-	            else
-	                return;
 	
 	            if (NeedToCompile)
 	            {
@@ -75,9 +72,8 @@ using System;
 	
 	        private static void InitializeMethods(string dllFile)
 	        {
-	            // Any failure while loading, resolving the type or creating the instance is
-	            // swallowed, so fields set before the failure keep their values and the rest stay
-	            // null.
+	            // Any failure while loading, resolving the type or creating the instance throws
+	            // from the static constructor, with the failure as its inner exception.
 	            try
 	            {
 	                Assembly assembly = Assembly.LoadFrom(dllFile);
@@ -90,8 +86,10 @@ using System;
 	                _GetOutputParametersMethod = targetSATPRuntimeType.GetMethod("GetOutputParameters");
 	                _subassemblyProxy = Activator.CreateInstance(targetSATPRuntimeType);
 	            }
-	            catch(Exception)
-	            {}
+	            catch(Exception e)
+	            {
+	                throw new System.ApplicationException("Failed to load the proxy assembly!", e);
+	            }
 	        }
 
 	        private static void CompileCodes(string sourceCodes, string[] assembliesReferenced, string outputDLLPath)
@@ -107,7 +105,7 @@ using System;
 	                {
 	                    // A compile failure throws from the static constructor, so later uses of
 	                    // this class fail with TypeInitializationException.
-	                    throw new System.ApplicationException("Failed to compile assembly from source!" + oCompilerResults.Errors.ToString());
+	                    throw new System.ApplicationException("Failed to compile assembly from source!" + Environment.NewLine + string.Join(Environment.NewLine, System.Linq.Enumerable.Cast<System.CodeDom.Compiler.CompilerError>(oCompilerResults.Errors)));
 	                }
 	            }
 	        }

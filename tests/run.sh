@@ -48,7 +48,7 @@ check "proxy older than the template is rebuilt" '[ "$rc/$out" = "0/Draw: $value
 fresh no-template
 cp "$built" "$dir" && rm "$dir/ProxyDllTemplate.tpl"
 run Draw
-check "proxy without a template loads nothing, so calls fail" '[ $rc -ne 0 ] && says NullReferenceException'
+check "proxy without a template is loaded as it is" '[ "$rc/$out" = "0/Draw: $values" ]'
 
 fresh broken-template
 echo "this is not C#" > "$dir/ProxyDllTemplate.tpl"
