@@ -25,11 +25,11 @@ using System;
 	            _GetInputParametersMethod = null;
 	            _GetOutputParametersMethod = null;
 	
-	            string ExecutingDLL_FullPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+	            string ExecutingDLL_Directory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 	
-	            string TargetDLL_FullPath = Path.Combine(ExecutingDLL_FullPath, "774cabf79af140b3987dfbdcb45a5497_Proxy.dll");
-	            string AppExcutable_FullPath = Path.GetDirectoryName(Application.ExecutablePath);
-	            string ProxyDLLTemplate_FullPath = Path.Combine(AppExcutable_FullPath, "ProxyDllTemplate.tpl");
+	            string TargetDLL_FullPath = Path.Combine(ExecutingDLL_Directory, "774cabf79af140b3987dfbdcb45a5497_Proxy.dll");
+	            string AppExecutable_Directory = Path.GetDirectoryName(Application.ExecutablePath);
+	            string ProxyDLLTemplate_FullPath = Path.Combine(AppExecutable_Directory, "ProxyDllTemplate.tpl");
 	
 	            bool NeedToCompile = false;
 	            // If the proxy exists but the template does not, the existing proxy is loaded as it is.
